@@ -16,7 +16,7 @@ public class FlyHooks
     {
         orig(self, grasp);
         // Any grabber becomes a tracked threat, even one that would normally be ignored.
-        self.AI.threats.Add(new FlyAI.TrackedThreat(self.AI, (grasp.grabbed as Creature).abstractCreature));
+        self.AI.threats.Add(new FlyAI.TrackedThreat(self.AI, (grasp.grabber as Creature).abstractCreature));
 
         // Flies in the Chain behaviour keep it and are not forced to flee.
         if (self.AI.behavior != FlyAI.Behavior.Chain)
@@ -24,8 +24,8 @@ public class FlyHooks
             self.AI.ChangeBehavior(FlyAI.Behavior.Flee);
             // Closer grabbers cause longer panic. At 100 units away, panicFlee grows by 500, and
             // beyond 600 units it shrinks.
-            self.AI.panicFlee += 600 - (int)UnityEngine.Vector2.Distance(self.AI.FlyPos, (grasp.grabbed as Creature).bodyChunks[
-                    UnityEngine.Random.Range(0, (grasp.grabbed as Creature).bodyChunks.Length)].pos);
+            self.AI.panicFlee += 600 - (int)UnityEngine.Vector2.Distance(self.AI.FlyPos, (grasp.grabber as Creature).bodyChunks[
+                    UnityEngine.Random.Range(0, (grasp.grabber as Creature).bodyChunks.Length)].pos);
         }
     }
 
@@ -75,10 +75,12 @@ public class FlyHooks
             x => x.MatchLdarg(0),
             x => x.MatchLdfld(typeof(FlyAI.TrackedThreat).GetField("crit")),
             x => x.MatchCallOrCallvirt(out _),
-            x => x.MatchBrfalse(trackedThreat))
+            x => x.MatchBrfalse(out trackedThreat))
         )
         {
-            // Placed after any labels so existing jumps into this spot also reach the new check.
+            // The check goes right after the room comparison, where the stack is empty, and before
+            // any labels there so existing jumps into this spot also reach it.
+            ilcursor.Index++;
             ilcursor.MoveAfterLabels();
 
             ilcursor.Emit(OpCodes.Ldarg, 0);

@@ -120,6 +120,7 @@ public class PlayerHooks
                     // Dominance blends a random value with the mean of energy, bravery and
                     // aggression.
                     abstractCreaturePersonality.dominance = Mathf.Lerp(Random.value, (abstractCreaturePersonality.energy + abstractCreaturePersonality.bravery + abstractCreaturePersonality.aggression) / 3f, Mathf.Pow(Random.value, 0.25f));
+                    player.abstractCreature.personality = abstractCreaturePersonality;
                 }
             });
         }
