@@ -140,7 +140,6 @@ public class Creature : PhysicalObject
 
 public class Spear : PhysicalObject
 {
-    public Creature thrownBy;
 }
 
 public class Player : Creature
@@ -191,7 +190,9 @@ public class Player : Creature
         grasps[grasp] = null;
     }
 
-    public virtual void ThrownSpear(Spear spear) => spear.thrownBy = this;
+    public virtual void ThrownSpear(Spear spear)
+    {
+    }
 }
 
 public class Fly : Creature

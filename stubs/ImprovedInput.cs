@@ -5,11 +5,10 @@ namespace ImprovedInput
 {
     public class PlayerKeybind
     {
-        public string Id, Mod, Name;
         public KeyCode KeyboardPreset, GamepadPreset;
 
         public static PlayerKeybind Register(string id, string mod, string name, KeyCode keyboardPreset, KeyCode gamepadPreset) =>
-            new() { Id = id, Mod = mod, Name = name, KeyboardPreset = keyboardPreset, GamepadPreset = gamepadPreset };
+            new() { KeyboardPreset = keyboardPreset, GamepadPreset = gamepadPreset };
     }
 
     public static class CustomInputExt
