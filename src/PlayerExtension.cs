@@ -69,9 +69,9 @@ public static class PlayerExtension
             }
             else
             {
-                player.slugcatStats.corridorClimbSpeedFac = 8f;
-                player.slugcatStats.poleClimbSpeedFac = 8f;
-                player.slugcatStats.runspeedFac = 8f;
+                player.slugcatStats.corridorClimbSpeedFac = 0.8f;
+                player.slugcatStats.poleClimbSpeedFac = 0.8f;
+                player.slugcatStats.runspeedFac = 0.8f;
             }
         }
         else if (Stalker(player).IsStalker || Stalker(player).IsStalkerPupAdult)

@@ -63,6 +63,9 @@ public class Room
 public class CreatureTemplate
 {
     public bool wormGrassImmune;
+
+    public CreatureTemplate() { }
+    public CreatureTemplate(CreatureTemplate master) => wormGrassImmune = master.wormGrassImmune;
 }
 
 public class CreatureState

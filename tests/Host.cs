@@ -21,8 +21,11 @@ static class Host
 
     public static void Init() => new RainWorld().OnModsInit();
 
+    /// <summary>Players share one slugcat template, as in the game.</summary>
+    static readonly CreatureTemplate slugcat = new();
+
     public static Player NewPlayer(SlugcatStats.Name name, bool pup = false, Room room = null) =>
-        new(new AbstractCreature(new CreatureTemplate(), new PlayerState { slugcatCharacter = name, isPup = pup }), room ?? new Room());
+        new(new AbstractCreature(slugcat, new PlayerState { slugcatCharacter = name, isPup = pup }), room ?? new Room());
 
     public static Fly NewFly(Room room) => new(new AbstractCreature(new CreatureTemplate(), new CreatureState()), room);
 

@@ -97,7 +97,7 @@ public class StalkerTests
         var stalker = Host.NewPlayer(StalkerNames.Stalker, room: room);
         var white = Host.NewPlayer(White, room: room);
         var graphics = Host.Camouflage(stalker);
-        Assert.Equal((-1f, true, true), (stalker.slugcatStats.generalVisibilityBonus, stalker.Stalker().camouflaged, stalker.abstractCreature.creatureTemplate.wormGrassImmune));
+        Assert.Equal((-1f, true, true, false), (stalker.slugcatStats.generalVisibilityBonus, stalker.Stalker().camouflaged, stalker.abstractCreature.creatureTemplate.wormGrassImmune, white.abstractCreature.creatureTemplate.wormGrassImmune));
         Assert.Equal((0f, 1f), (new PlayerGraphics(white).objectLooker.HowInterestingIsThisObject(stalker), graphics.objectLooker.HowInterestingIsThisObject(white)));
 
         var tracker = new Tracker();
@@ -181,6 +181,8 @@ public class StalkerTests
             return pup.Stalker().camoInput;
         }
         Assert.False(Camouflages());
+        pup.PlayerMovement();
+        Assert.Equal(0.8f, pup.slugcatStats.runspeedFac);
         pup.AI.threatTracker.mostThreateningCreature = pup.onBack.abstractCreature;
         Assert.True(Camouflages());
         pup.AI.threatTracker.mostThreateningCreature = null;

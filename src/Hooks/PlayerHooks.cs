@@ -53,9 +53,10 @@ public class PlayerHooks
         self.slugcatStats.generalVisibilityBonus = Mathf.Lerp(Stalker.generalVisibilityBonus - 0.1f, -1f, Stalker.camoColorAmount * 1.1f);
         // Flies, other slugcats' eyes and worm grass all read this flag.
         self.Stalker().camouflaged = self.slugcatStats.generalVisibilityBonus <= -1;
-        // This writes to the creature template object shared by the abstract creature, not to a
-        // per-player copy.
-        self.abstractCreature.creatureTemplate.wormGrassImmune = self.Stalker().camouflaged;
+        // The creature template is shared by all players, so the flag goes on this player's own
+        // copy of it.
+        if (self.abstractCreature.creatureTemplate.wormGrassImmune != self.Stalker().camouflaged)
+            self.abstractCreature.creatureTemplate = new(self.abstractCreature.creatureTemplate) { wormGrassImmune = self.Stalker().camouflaged };
     }
 
     public static void Player_ThrowObject(On.Player.orig_ThrowObject orig, Player self, int grasp, bool eu)
@@ -82,10 +83,10 @@ public class PlayerHooks
     {
         ILCursor ilcursor = new(il);
 
-        // The traits are inserted before the EyeColor store, so the original assignment that
-        // follows still runs and sets EyeColor.
+        // The traits are inserted after the EyeColor store, so the stealth-based EyeColor is the
+        // one that stays.
         if (ilcursor.TryGotoNext(
-            MoveType.AfterLabel,
+            MoveType.After,
             x => x.MatchStfld<Player.NPCStats>("EyeColor"))
         )
         {
