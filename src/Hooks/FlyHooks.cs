@@ -16,7 +16,7 @@ public class FlyHooks
     {
         orig(self, grasp);
         // Any grabber becomes a tracked threat, even one that would normally be ignored.
-        self.AI.threats.Add(new FlyAI.TrackedThreat(self.AI, (grasp.grabber as Creature).abstractCreature));
+        self.AI.threats.Add(new FlyAI.TrackedThreat(self.AI, grasp.grabber.abstractCreature));
 
         // Flies in the Chain behaviour keep it and are not forced to flee.
         if (self.AI.behavior != FlyAI.Behavior.Chain)
@@ -24,8 +24,8 @@ public class FlyHooks
             self.AI.ChangeBehavior(FlyAI.Behavior.Flee);
             // Closer grabbers cause longer panic. At 100 units away, panicFlee grows by 500, and
             // beyond 600 units it shrinks.
-            self.AI.panicFlee += 600 - (int)UnityEngine.Vector2.Distance(self.AI.FlyPos, (grasp.grabber as Creature).bodyChunks[
-                    UnityEngine.Random.Range(0, (grasp.grabber as Creature).bodyChunks.Length)].pos);
+            self.AI.panicFlee += 600 - (int)UnityEngine.Vector2.Distance(self.AI.FlyPos, grasp.grabber.bodyChunks[
+                    UnityEngine.Random.Range(0, grasp.grabber.bodyChunks.Length)].pos);
         }
     }
 
