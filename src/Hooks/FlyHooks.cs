@@ -66,7 +66,7 @@ public class FlyHooks
     public static void FlyAI_TrackedThreat_UpdateIL(ILContext il)
     {
         ILCursor ilcursor = new(il);
-        ILLabel? trackedThreat = null;
+        ILLabel? notSeen = null;
         // Finds the branch that checks crit's realized creature, then adds an earlier jump to the
         // same target when the player is camouflaged.
         if (ilcursor.TryGotoNext(
@@ -75,7 +75,7 @@ public class FlyHooks
             x => x.MatchLdarg(0),
             x => x.MatchLdfld(typeof(FlyAI.TrackedThreat).GetField("crit")),
             x => x.MatchCallOrCallvirt(out _),
-            x => x.MatchBrfalse(out trackedThreat))
+            x => x.MatchBrfalse(out notSeen))
         )
         {
             // The check goes right after the room comparison, where the stack is empty, and before
@@ -92,7 +92,7 @@ public class FlyHooks
                 return true;
             });
             // If no match is found, the method is left unchanged.
-            ilcursor.Emit(OpCodes.Brfalse, trackedThreat);
+            ilcursor.Emit(OpCodes.Brfalse, notSeen);
         }
     }
 }
