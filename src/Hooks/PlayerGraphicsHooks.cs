@@ -17,7 +17,7 @@ public class PlayerGraphicsHooks
             return;
 
         // SlugBase characters use custom colour slot 0, and others use the shortcut colour.
-        Stalker.bodyColor = SlugBase.SlugBaseCharacter.TryGet(self.player.SlugCatClass, out SlugBase.SlugBaseCharacter chara) ? SlugBase.DataTypes.PlayerColor.GetCustomColor(self,0) : self.player.ShortCutColor();
+        Stalker.bodyColor = SlugBase.SlugBaseCharacter.TryGet(self.player.SlugCatClass, out _) ? SlugBase.DataTypes.PlayerColor.GetCustomColor(self,0) : self.player.ShortCutColor();
         Stalker.camoColor = new(0f, 0f, 0f);
         Stalker.camoColorAmount = 0;
         // Starting the drag at 1 makes the first camo target the full amount until the input logic
